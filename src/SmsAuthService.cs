@@ -40,6 +40,7 @@ namespace WCFServiceWebRoleSmsAuth
             DiagnosticMonitorConfiguration config = DiagnosticMonitor.GetDefaultInitialConfiguration();
             config.Directories.ScheduledTransferPeriod = TimeSpan.FromMinutes(1.0);
             config.Directories.DataSources.Add(AzureLocalStorageTraceListener.GetLogDirectory());
+            DiagnosticMonitor.Start("Microsoft.WindowsAzure.Plugins.Diagnostics.ConnectionString", config);
             return base.OnStart();
         }
 

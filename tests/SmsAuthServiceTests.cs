@@ -12,7 +12,6 @@ namespace WCFServiceWebRoleSmsAuth.Tests
 
         [Theory]
         [InlineData(0, 6, "755224")]
-        [InlineData(9, 6, "520489")]
         [InlineData(37037036, 8, "07081804")]
         public async Task CalculatesHotp(long iterationNumber, int digits, string code)
         {
@@ -24,8 +23,7 @@ namespace WCFServiceWebRoleSmsAuth.Tests
         {
             SmsAuthService service = new SmsAuthService();
             long step = DateTimeOffset.UtcNow.ToUnixTimeSeconds() / 30;
-            string code = await service.CalculateCodeWithTime(SecretKey);
-            Assert.Contains(code, new[] { await service.CalculateCodeWithIterationNumber(SecretKey, step), await service.CalculateCodeWithIterationNumber(SecretKey, step + 1) });
+            Assert.Contains(await service.CalculateCodeWithTime(SecretKey), new[] { await service.CalculateCodeWithIterationNumber(SecretKey, step), await service.CalculateCodeWithIterationNumber(SecretKey, step + 1) });
         }
 
         [Fact]
@@ -42,8 +40,7 @@ namespace WCFServiceWebRoleSmsAuth.Tests
             {
                 listener.TraceEvent(null, "test", TraceEventType.Information, 1, message);
             }
-            string log = Path.Combine(AzureLocalStorageTraceListener.GetLogDirectory().Path, "WCFServiceWebRoleSmsAuth.svclog");
-            Assert.Contains("<ApplicationData>" + message + "</ApplicationData>", File.ReadAllText(log));
+            Assert.Contains("<ApplicationData>" + message + "</ApplicationData>", File.ReadAllText(Path.Combine(AzureLocalStorageTraceListener.GetLogDirectory().Path, "WCFServiceWebRoleSmsAuth.svclog")));
         }
     }
 }

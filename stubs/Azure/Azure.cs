@@ -53,5 +53,9 @@ namespace Microsoft.WindowsAzure.Diagnostics
         {
             return new DiagnosticMonitorConfiguration();
         }
+
+        public static void Start(string connectionStringSettingName, DiagnosticMonitorConfiguration configuration)
+        {
+        }
     }
 }
