@@ -83,9 +83,9 @@ namespace WCFServiceWebRoleSmsAuth
         {
             DateTime epochStart = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
             TimeSpan cur_time = DateTime.UtcNow - epochStart;
-            long currentMillis = (long)cur_time.TotalSeconds / 30;
+            long timeStep = (long)cur_time.TotalSeconds / 30;
 
-            return await CalculateCodeWithIterationNumber(secretKey, currentMillis);
+            return await CalculateCodeWithIterationNumber(secretKey, timeStep);
         }
 
     }
