@@ -81,7 +81,7 @@ namespace WCFServiceWebRoleSmsAuth
 
         public async Task<string> CalculateCodeWithTime(string secretKey)
         {
-            DateTime epochStart = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
+            DateTime epochStart = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             TimeSpan cur_time = DateTime.UtcNow - epochStart;
             long timeStep = (long)cur_time.TotalSeconds / 30;
 
